@@ -1,0 +1,14 @@
+using Crestron.SimplSharp;
+using Crestron.SimplSharp.Net;
+using Crestron.SimplSharp.Net.Http;
+using Crestron.SimplSharp.CrestronIO;
+using System.Collections.Generic;
+
+namespace SonyTv.ApiResponses
+{
+    public class SetActiveAppResponse
+    {
+        public List<object> result;
+        public int id;
+    }
+}
