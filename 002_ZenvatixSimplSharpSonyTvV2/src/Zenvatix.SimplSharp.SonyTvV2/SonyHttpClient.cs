@@ -20,15 +20,21 @@ namespace Zenvatix.SimplSharp.Sony
 
 		HttpClient HttpClient;
 
-
+		public SonyHttpClient(string ipAddress, ushort port, string psk)
+		{
+			this.IpAddress = ipAddress;
+			this.Port = port;
+			this.PSK = psk;
+			this.HttpClient = new HttpClient();
+		}
 
 		string BuildUrl(string service)
 		{
 			if (string.IsNullOrEmpty(service))
 			{
-				return string.Format("http://{0}/{1}", this.IpAddress, "sony");
+				return string.Format("http://{0}:{1}/{2}", this.IpAddress, this.Port, "sony");
 			}
-			return string.Format("http://{0}/{1}/{2}", this.IpAddress, "sony", service);
+			return string.Format("http://{0}:{1}/{2}/{3}", this.IpAddress, this.Port, "sony", service);
 		}
 
 

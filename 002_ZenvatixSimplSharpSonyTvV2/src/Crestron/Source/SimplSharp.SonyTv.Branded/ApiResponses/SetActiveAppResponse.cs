@@ -1,7 +1,6 @@
 using Crestron.SimplSharp;
 using Crestron.SimplSharp.Net;
 using Crestron.SimplSharp.Net.Http;
-using Crestron.SimplSharp.CrestronIO;
 using System.Collections.Generic;
 
 namespace SonyTv.ApiResponses
