@@ -1,0 +1,31 @@
+// The TV stand-in, in-process on a free port of 127.0.0.1, with its sample app list.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using SonyTvStandIn;
+
+namespace SonyTvAppLauncher.Tests
+{
+	public sealed class StandInTv : IDisposable
+	{
+		public const string Key = "1234";
+
+		public readonly ushort Port;
+		public readonly TvServer Tv;
+
+		public StandInTv()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			this.Port = (ushort)((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			this.Tv = new TvServer(this.Port, Key, Path.Combine(AppContext.BaseDirectory, "apps.json"));
+		}
+
+		public void Dispose()
+		{
+			this.Tv.Dispose();
+		}
+	}
+}
