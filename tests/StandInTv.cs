@@ -16,11 +16,18 @@ namespace SonyTvAppLauncher.Tests
 
 		public StandInTv()
 		{
+			this.Port = FreePort();
+			this.Tv = new TvServer(this.Port, Key, Path.Combine(AppContext.BaseDirectory, "apps.json"));
+		}
+
+		// A port of 127.0.0.1 where nothing listens.
+		public static ushort FreePort()
+		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
-			this.Port = (ushort)((IPEndPoint)probe.LocalEndpoint).Port;
+			ushort port = (ushort)((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
-			this.Tv = new TvServer(this.Port, Key, Path.Combine(AppContext.BaseDirectory, "apps.json"));
+			return port;
 		}
 
 		public void Dispose()

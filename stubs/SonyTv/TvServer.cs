@@ -41,16 +41,16 @@ namespace SonyTvStandIn
 
 		private void Serve()
 		{
-			while (this.listener.IsListening)
+			while (true)
 			{
 				HttpListenerContext context;
 				try
 				{
 					context = this.listener.GetContext();
 				}
-				catch (Exception) when (!this.listener.IsListening)
+				catch (Exception)
 				{
-					return;
+					return; // the listener is closed
 				}
 				this.Answer(context);
 			}
