@@ -9,9 +9,6 @@ namespace SonyTvAppLauncher.Tests
 {
 	public sealed class ModuleJobTests : IDisposable
 	{
-		private const string Music = "com.example.tv.music/.MainActivity";
-		private const string Browser = "com.example.tv.browser/.MainActivity";
-
 		private readonly StandInTv tv = new StandInTv();
 		private readonly ConcurrentQueue<string> outputs = new ConcurrentQueue<string>();
 		private readonly SplusObject module;
@@ -51,23 +48,23 @@ namespace SonyTvAppLauncher.Tests
 			Host.Send(this.module, "GETAPPS");
 			Host.Send(this.module, "SETAPP 2");
 
-			Assert.Equal(Music, this.tv.Tv.ActiveApp);
+			Assert.Equal(StandInTv.Music, this.tv.Tv.ActiveApp);
 			Assert.Contains("REQUESTFEEDBACK$ = Success Setting App", this.outputs);
 		}
 
 		[Fact]
 		public void SetCustomAppUriLaunchesThatUri()
 		{
-			Host.Send(this.module, "SETCUSTOMAPPURI$ " + Browser);
+			Host.Send(this.module, "SETCUSTOMAPPURI$ " + StandInTv.Browser);
 
-			Assert.Equal(Browser, this.tv.Tv.ActiveApp);
+			Assert.Equal(StandInTv.Browser, this.tv.Tv.ActiveApp);
 			Assert.Contains("REQUESTFEEDBACK$ = Success Setting App", this.outputs);
 		}
 
 		[Fact]
 		public void TerminateAppsLeavesNoAppActive()
 		{
-			Host.Send(this.module, "SETCUSTOMAPPURI$ " + Browser);
+			Host.Send(this.module, "SETCUSTOMAPPURI$ " + StandInTv.Browser);
 			Host.Send(this.module, "TERMINATEAPPS");
 
 			Assert.Null(this.tv.Tv.ActiveApp);

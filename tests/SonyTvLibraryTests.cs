@@ -14,7 +14,6 @@ namespace SonyTvAppLauncher.Tests
 
 	public sealed class SonyTvLibraryTests : IDisposable
 	{
-		private const string Music = "com.example.tv.music/.MainActivity";
 		private const string Refused = "com.example.tv.unknown/.MainActivity";
 
 		private readonly StandInTv tv = new StandInTv();
@@ -40,7 +39,7 @@ namespace SonyTvAppLauncher.Tests
 			string message;
 			sonyTv.GetApps();
 			sonyTv.TerminateApps();
-			this.results.Add((sonyTv._sonyClient.SetActiveApp(Music, out message) ? "1 " : "0 ") + message);
+			this.results.Add((sonyTv._sonyClient.SetActiveApp(StandInTv.Music, out message) ? "1 " : "0 ") + message);
 			return this.results;
 		}
 
@@ -54,7 +53,7 @@ namespace SonyTvAppLauncher.Tests
 
 			sonyTv.GetApps();
 			sonyTv.SetActiveApp(1);
-			sonyTv.SetCustomApp(Music);
+			sonyTv.SetCustomApp(StandInTv.Music);
 			sonyTv.TerminateApps();
 
 			Assert.Equal(new[] { "0 ", "0 ", "0 ", "0 " }, this.results);
@@ -143,7 +142,7 @@ namespace SonyTvAppLauncher.Tests
 			SonyTV sonyTv = this.Start(this.tv.Port, StandInTv.Key);
 			sonyTv.GetApps();
 
-			Assert.Equal(Music, sonyTv.GetAppUri(1).ToString());
+			Assert.Equal(StandInTv.Music, sonyTv.GetAppUri(1).ToString());
 			Assert.Equal("", sonyTv.GetAppUri(-1).ToString());
 			Assert.Equal("", sonyTv.GetAppUri(3).ToString());
 		}
@@ -165,7 +164,7 @@ namespace SonyTvAppLauncher.Tests
 				Console.SetOut(console);
 			}
 
-			Assert.Contains("Title: Music" + Environment.NewLine + "uri: " + Music + Environment.NewLine + "Icon: icons/music.png", printed.ToString());
+			Assert.Contains("Title: Music" + Environment.NewLine + "uri: " + StandInTv.Music + Environment.NewLine + "Icon: icons/music.png", printed.ToString());
 			Assert.Contains("Title: Web Browser", printed.ToString());
 		}
 	}

@@ -11,6 +11,10 @@ namespace SonyTvAppLauncher.Tests
 	{
 		public const string Key = "1234";
 
+		// Two uris of the sample app list, apps.json.
+		public const string Music = "com.example.tv.music/.MainActivity";
+		public const string Browser = "com.example.tv.browser/.MainActivity";
+
 		public readonly ushort Port;
 		public readonly TvServer Tv;
 
