@@ -6,12 +6,10 @@ using System.Net;
 using System.Text;
 using System.Threading.Tasks;
 using Xunit;
+using Zenvatix.SimplSharp.Sony;
 
 namespace SonyTvAppLauncher.Tests
 {
-	// Inside the namespace, so that SonyTV names the class, not the library's SonyTV.ApiResponses namespace.
-	using Zenvatix.SimplSharp.Sony;
-
 	public sealed class SonyTvLibraryTests : IDisposable
 	{
 		private const string Refused = "com.example.tv.unknown/.MainActivity";

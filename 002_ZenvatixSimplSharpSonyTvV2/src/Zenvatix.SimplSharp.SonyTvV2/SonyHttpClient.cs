@@ -230,7 +230,7 @@ namespace Zenvatix.SimplSharp.Sony
 				{
 					string content = response.ContentString;
 					var settings = new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Ignore };
-					global::SonyTV.ApiResponses.TerminateAppsResponse responseObject = JsonConvert.DeserializeObject<global::SonyTV.ApiResponses.TerminateAppsResponse>(content, settings);
+					TerminateAppsResponse responseObject = JsonConvert.DeserializeObject<TerminateAppsResponse>(content, settings);
 					if (responseObject.id == this.MessageID)
 					{
 						returnMsg = "Success Terminating Apps";

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SonyTV.ApiResponses
+namespace SonyTv.ApiResponses
 {
     public class TerminateAppsResponse
     {
