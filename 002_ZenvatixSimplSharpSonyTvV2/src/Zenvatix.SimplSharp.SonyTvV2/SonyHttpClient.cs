@@ -82,9 +82,8 @@ namespace Zenvatix.SimplSharp.Sony
 				}
 				try //deserialise the response
 				{
-					string content = response.ContentString;
 					var settings = new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Ignore };
-					GetAppsResponse responseObject = JsonConvert.DeserializeObject<GetAppsResponse>(content, settings);
+					GetAppsResponse responseObject = JsonConvert.DeserializeObject<GetAppsResponse>(response.ContentString, settings);
 					if (responseObject.id == this.MessageID)
 					{
 						returnMsg = "Success getting App List";
@@ -155,9 +154,8 @@ namespace Zenvatix.SimplSharp.Sony
 				}
 				try //deserialise the response
 				{
-					string content = response.ContentString;
 					var settings = new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Ignore };
-					SetActiveAppResponse responseObject = JsonConvert.DeserializeObject<SetActiveAppResponse>(content, settings);
+					SetActiveAppResponse responseObject = JsonConvert.DeserializeObject<SetActiveAppResponse>(response.ContentString, settings);
 					if (responseObject.id == this.MessageID)
 					{
 						returnMsg = "Success Setting App";
@@ -228,9 +226,8 @@ namespace Zenvatix.SimplSharp.Sony
 				}
 				try //deserialise the response
 				{
-					string content = response.ContentString;
 					var settings = new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Ignore };
-					TerminateAppsResponse responseObject = JsonConvert.DeserializeObject<TerminateAppsResponse>(content, settings);
+					TerminateAppsResponse responseObject = JsonConvert.DeserializeObject<TerminateAppsResponse>(response.ContentString, settings);
 					if (responseObject.id == this.MessageID)
 					{
 						returnMsg = "Success Terminating Apps";
@@ -273,10 +270,9 @@ namespace Zenvatix.SimplSharp.Sony
 				try
 				{
 					CrestronConsole.PrintLine(content);
-					string str = content;
 
 					var settings = new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Ignore };
-					ErrorResponse respOBJ = JsonConvert.DeserializeObject<ErrorResponse>(str, settings);
+					ErrorResponse respOBJ = JsonConvert.DeserializeObject<ErrorResponse>(content, settings);
 					errCode = respOBJ.error[0].ToString();
 					errDesc = respOBJ.error[1].ToString();
 				}

@@ -185,7 +185,7 @@ namespace Zenvatix.SimplSharp.Sony
 
 			string returnMessage = string.Format("{0}: GetAppTitle Failed. Signal index out of bounds", LogPrefix);
 			ErrorLog.Notice(returnMessage);
-			return (SimplSharpString)"";
+			return "";
 		}
 
 		public SimplSharpString GetAppIcon(int idx)
@@ -197,7 +197,7 @@ namespace Zenvatix.SimplSharp.Sony
 
 			string returnMessage = string.Format("{0}: GetAppIcon Failed. Signal index out of bounds", LogPrefix);
 			ErrorLog.Notice(returnMessage);
-			return (SimplSharpString)"";
+			return "";
 		}
 
 		public SimplSharpString GetAppUri(int idx)
@@ -209,7 +209,7 @@ namespace Zenvatix.SimplSharp.Sony
 
 			string returnMessage = string.Format("{0}: GetAppURI Failed. Signal index out of bounds", LogPrefix);
 			ErrorLog.Notice(returnMessage);
-			return (SimplSharpString)"";
+			return "";
 		}
 
 		#endregion
