@@ -100,7 +100,7 @@ namespace UserModule_SONY_TV_APP_LAUNCHER__ZENVATIX__V2_00
             try
             {
                 SplusExecutionContext __context__ = SplusThreadStartCode(__EventInfo__);
-                ushort FEEDBACK = 0;
+                ushort APPINDEX = 0;
                 
                 CrestronString APPTITLEbuf;
                 CrestronString APPICONbuf;
@@ -116,16 +116,16 @@ namespace UserModule_SONY_TV_APP_LAUNCHER__ZENVATIX__V2_00
                 ushort __FN0__ = (ushort) ( 1 ) ;
                 ushort __FN1__ = (ushort) ( APPCOUNT__POUND__  .Value ) ;
                 int __FN2__ = (int) ( 1) ;
-                for ( FEEDBACK  = __FN0__; __FN2__ > 0  ? FEEDBACK  >= __FN0__ && FEEDBACK  <= __FN1__ : FEEDBACK  <= __FN0__ && FEEDBACK  >= __FN1__; FEEDBACK  += (ushort)__FN2__ ) 
+                for ( APPINDEX  = __FN0__; __FN2__ > 0  ? APPINDEX  >= __FN0__ && APPINDEX  <= __FN1__ : APPINDEX  <= __FN0__ && APPINDEX  >= __FN1__; APPINDEX  += (ushort)__FN2__ ) 
                     { 
                     __context__.SourceCodeLine = 175;
-                    APPTITLEbuf . UpdateValue ( G_TV . GetAppTitle ( (ushort)( (FEEDBACK - 1) ) ) + "" ) ; 
+                    APPTITLEbuf . UpdateValue ( G_TV . GetAppTitle ( (ushort)( (APPINDEX - 1) ) ) + "" ) ; 
                     __context__.SourceCodeLine = 176;
-                    APPTITLE__DOLLAR__ [ FEEDBACK]  . UpdateValue ( APPTITLEbuf  ) ; 
+                    APPTITLE__DOLLAR__ [ APPINDEX]  . UpdateValue ( APPTITLEbuf  ) ; 
                     __context__.SourceCodeLine = 178;
-                    APPICONbuf . UpdateValue ( G_TV . GetAppIcon ( (ushort)( (FEEDBACK - 1) ) ) + "" ) ; 
+                    APPICONbuf . UpdateValue ( G_TV . GetAppIcon ( (ushort)( (APPINDEX - 1) ) ) + "" ) ; 
                     __context__.SourceCodeLine = 179;
-                    APPICONURI__DOLLAR__ [ FEEDBACK]  . UpdateValue ( APPICONbuf  ) ; 
+                    APPICONURI__DOLLAR__ [ APPINDEX]  . UpdateValue ( APPICONbuf  ) ; 
                     __context__.SourceCodeLine = 173;
                     } 
                 
